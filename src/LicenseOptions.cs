@@ -1,0 +1,10 @@
+/*
+ * Process-wide switches for the library; Test selects the test address.
+ */
+namespace Dorvatix.Licensing;
+
+public static class LicenseOptions
+{
+	public static bool AllowUntrustedSslCertificates { get; set; } = false;
+	public static bool Test { get; set; } = false;
+}
