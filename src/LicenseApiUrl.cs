@@ -1,6 +1,6 @@
 /*
  * Picks the service base address, test or live by LicenseOptions.Test, and one of two hosts by the
- * TLS 1.2 flag.
+ * TLS 1.2 flag, unless LicenseOptions.ApiBaseUri is set.
  */
 namespace Dorvatix.Licensing;
 
@@ -11,6 +11,9 @@ public static class LicenseApiUrl
 
 	public static Uri GetApiBaseUri(bool useTls12 = false)
 	{
+		if (LicenseOptions.ApiBaseUri is not null)
+			return LicenseOptions.ApiBaseUri;
+
 		if (LicenseOptions.Test)
 			return _testUri ??= new Uri(useTls12 ? "https://integration.service-b.example" : "https://integration.service-a.example");
 

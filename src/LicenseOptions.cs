@@ -1,5 +1,6 @@
 /*
- * Process-wide switches for the library; Test selects the test address.
+ * Process-wide switches for the library; Test selects the test address, ApiBaseUri, when set,
+ * replaces every address.
  */
 namespace Dorvatix.Licensing;
 
@@ -7,4 +8,5 @@ public static class LicenseOptions
 {
 	public static bool AllowUntrustedSslCertificates { get; set; } = false;
 	public static bool Test { get; set; } = false;
+	public static Uri? ApiBaseUri { get; set; }
 }
