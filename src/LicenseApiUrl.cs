@@ -7,7 +7,9 @@ namespace Dorvatix.Licensing;
 public static class LicenseApiUrl
 {
 	private static Uri? _uri;
+	private static Uri? _tls12Uri;
 	private static Uri? _testUri;
+	private static Uri? _testTls12Uri;
 
 	public static Uri GetApiBaseUri(bool useTls12 = false)
 	{
@@ -15,8 +17,8 @@ public static class LicenseApiUrl
 			return LicenseOptions.ApiBaseUri;
 
 		if (LicenseOptions.Test)
-			return _testUri ??= new Uri(useTls12 ? "https://integration.service-b.example" : "https://integration.service-a.example");
+			return useTls12 ? (_testTls12Uri ??= new Uri("https://integration.service-b.example")) : (_testUri ??= new Uri("https://integration.service-a.example"));
 
-		return _uri ??= new Uri(useTls12 ? "https://service-b.example" : "https://service-a.example");
+		return useTls12 ? (_tls12Uri ??= new Uri("https://service-b.example")) : (_uri ??= new Uri("https://service-a.example"));
 	}
 }
