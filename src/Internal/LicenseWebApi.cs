@@ -34,15 +34,17 @@ internal class LicenseWebApi
         bool useTls12)
     {
         return SendAsync(HttpMethod.Post, $"api/licenses/usages?licenseKey={Uri.EscapeDataString(licenseKey)}",
-            usageData, useTls12, (message, exception) => new ReportUsageResponse { ErrorMessage = message, Exception = exception });
+            usageData, useTls12,
+            (message, exception) => new ReportUsageResponse { ErrorMessage = message, Exception = exception });
     }
 
     public Task<UpdateRuleResponse> UpdateRuleAsync(string licenseKey, string featureCode, object value,
         bool useTls12)
     {
         return SendAsync(HttpMethod.Put,
-            $"api/licenses/rules/{Uri.EscapeDataString(featureCode)}?licenseKey={Uri.EscapeDataString(licenseKey)}", value,
-            useTls12, (message, exception) => new UpdateRuleResponse { ErrorMessage = message, Exception = exception });
+            $"api/licenses/rules/{Uri.EscapeDataString(featureCode)}?licenseKey={Uri.EscapeDataString(licenseKey)}",
+            value, useTls12,
+            (message, exception) => new UpdateRuleResponse { ErrorMessage = message, Exception = exception });
     }
 
     private static async Task<TResponse> SendAsync<TResponse>(HttpMethod method, string path, object body,
