@@ -118,7 +118,7 @@ namespace Dorvatix.Licensing
 
                     if (fetchedFeaturesToBeCached.Count > 0)
                     {
-                        _featureCache.Set(licenseKey, subKey, fetchedFeaturesToBeCached, default(TimeSpan?));
+                        _featureCache.Set(licenseKey, subKey, fetchedFeaturesToBeCached);
                     }
 
                     cachedFeatureUsages.AddRange(fetchedFeaturesToBeCached);
